@@ -1,0 +1,9 @@
+using System;
+
+namespace TouchSocket.Core
+{
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+    internal class GeneratorPackageAttribute : Attribute
+    {
+    }
+}
