@@ -137,7 +137,7 @@ namespace TaldaZo.View
                     // result with the same id.
                     if (string.IsNullOrEmpty(queueId))
                     {
-                        string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/client/list", null, GardedexApiHelper.headers2());
+                        string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/client/list", null, DbzApiHelper.headers2());
                         LogUtil.WriteLog("八圈服务器 -> 查询队列ID 返回数据：" + httpResult);
                         if (string.IsNullOrEmpty(httpResult))
                         {
@@ -160,7 +160,7 @@ namespace TaldaZo.View
 
                     if (!string.IsNullOrEmpty(queueId))
                     {
-                        string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/async/result?queue_id=" + queueId, null, GardedexApiHelper.headers2());
+                        string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/async/result?queue_id=" + queueId, null, DbzApiHelper.headers2());
                         LogUtil.WriteLog("八圈服务器 -> 查询队列数据 返回数据：" + httpResult);
                         if (string.IsNullOrEmpty(httpResult))
                         {
@@ -280,7 +280,7 @@ namespace TaldaZo.View
             try
             {
                 // 获取在线用户列表
-                string httpResult = HttpUtil.doGet(GardedexApiHelper.host() + "/netbar/game/machineInfo?gid=" + ClientUtil.gid);
+                string httpResult = HttpUtil.doGet(DbzApiHelper.host() + "/netbar/game/machineInfo?gid=" + ClientUtil.gid);
                 if (string.IsNullOrEmpty(httpResult))
                 {
                     LogUtil.WriteLog("ES插件 -> 获取上机列表 未响应");
@@ -326,7 +326,7 @@ namespace TaldaZo.View
         {
             try
             {
-                string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/member/balance?xy_user_id=" + xy_user_id, null, GardedexApiHelper.headers2());
+                string httpResult = HttpUtil.doGet("http://" + ClientUtil.bqSerUrl + "/8q/member/balance?xy_user_id=" + xy_user_id, null, DbzApiHelper.headers2());
                 LogUtil.WriteLog("八圈服务器 -> 查询原计费指定会员余额 返回数据：" + httpResult);
                 if (string.IsNullOrEmpty(httpResult))
                 {
@@ -373,7 +373,7 @@ namespace TaldaZo.View
                 // The reward is scaled by 100 in the same way. For example, userGiveAmount 2 sends
                 // money = 200.
                 jObj.Add("money", ClientUtil.userGiveAmount * 100);
-                string httpResult = HttpUtil.doPostJson("http://" + ClientUtil.bqSerUrl + "/8q/member/balance", jObj.ToString(Newtonsoft.Json.Formatting.None), GardedexApiHelper.headers2());
+                string httpResult = HttpUtil.doPostJson("http://" + ClientUtil.bqSerUrl + "/8q/member/balance", jObj.ToString(Newtonsoft.Json.Formatting.None), DbzApiHelper.headers2());
                 LogUtil.WriteLog("八圈服务器 -> 指定会员加奖励 返回数据：" + httpResult);
                 if (string.IsNullOrEmpty(httpResult))
                 {
@@ -439,7 +439,7 @@ namespace TaldaZo.View
                         if (endway == 1 || endway == 5 || endway == 9
                             || endway == 11 || endway == 12)
                         {
-                            LoaclServ.gardedex_save(pcName, true);
+                            LoaclServ.dbz_save(pcName, true);
 
                             // The handler runs on the queue thread, so the notice window is
                             // created on the UI thread.
@@ -468,7 +468,7 @@ namespace TaldaZo.View
 
                     if (!string.IsNullOrEmpty(sourcePc))
                     {
-                        LoaclServ.gardedex_save(sourcePc, true);
+                        LoaclServ.dbz_save(sourcePc, true);
                     }
                     send(sourcePc);
                 }
