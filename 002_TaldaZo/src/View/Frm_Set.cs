@@ -55,7 +55,6 @@ namespace TaldaZo.View
                     item.Key.SetValue(null, Convert.ChangeType(item.Value.Text.Trim(), item.Key.PropertyType));
                 }
             }
-            MessageBox.Show("保存成功，重启后生效", "提示");
             Close();
         }
     }

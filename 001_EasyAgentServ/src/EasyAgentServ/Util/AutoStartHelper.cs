@@ -29,7 +29,6 @@ namespace EasyAgentServ.Util
                 if (System.IO.File.Exists(path)) System.IO.File.Delete(path);
                 return;
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
             var shell = new WshShell();
             var shortcut = (IWshShortcut)shell.CreateShortcut(path);
             shortcut.TargetPath = Application.ExecutablePath;
