@@ -144,7 +144,7 @@ namespace TaldaZo.Service
             await e.InvokeNext();
         }
 
-        private void RespResult(HttpContextEventArgs e, int state, string des, JToken data = null)
+        internal static void RespResult(HttpContextEventArgs e, int state, string des, JToken data = null)
         {
             JObject resultJson = new JObject();
             resultJson.Add("state", state);

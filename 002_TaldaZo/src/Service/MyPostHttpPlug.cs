@@ -1,6 +1,5 @@
 using TaldaZo.Util;
 using TaldaZo.View;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -24,14 +23,14 @@ namespace TaldaZo.Service
                     string pcName = e.Context.Request.Query.Get("pcName");
                     if (string.IsNullOrEmpty(pcName))
                     {
-                        RespResult(e, -1, "机器名称为空");
+                        MyGetHttpPlug.RespResult(e, -1, "机器名称为空");
                         return;
                     }
                     string userId = LoaclServ.bq_machine_query(pcName);
                     var ui = string.IsNullOrEmpty(userId) ? null : LoaclServ.bq_user_query(userId);
                     if (ui == null)
                     {
-                        RespResult(e, -1, "原计费未上机");
+                        MyGetHttpPlug.RespResult(e, -1, "原计费未上机");
                         return;
                     }
                     var main = Application.OpenForms.OfType<Frm_Main>().First();
@@ -42,24 +41,16 @@ namespace TaldaZo.Service
                             ui.balanceFee.ToString(), ui.birthday, ui.sex).Show();
                     }));
                     LogUtil.WriteLog("扫码核验：机器号=" + pcName + " 卡号=" + userId);
-                    RespResult(e, 0, "操作成功");
+                    MyGetHttpPlug.RespResult(e, 0, "操作成功");
                 }
                 catch (Exception ex)
                 {
                     LogUtil.WriteLog("客户机请求接口：/scanFollow 异常", ex);
-                    RespResult(e, -1, "数据异常");
+                    MyGetHttpPlug.RespResult(e, -1, "数据异常");
                 }
                 return;
             }
             await e.InvokeNext();
-        }
-
-        private void RespResult(HttpContextEventArgs e, int state, string des)
-        {
-            JObject resultJson = new JObject();
-            resultJson.Add("state", state);
-            resultJson.Add("des", des);
-            e.Context.Response.FromJson(resultJson.ToString(Newtonsoft.Json.Formatting.None)).Answer();
         }
     }
 }
