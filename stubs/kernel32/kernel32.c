@@ -21,7 +21,7 @@ void *CreateEvent(void *attributes, int manual, int initial, const uint16_t *nam
 {
     char path[512];
     event_path(name, path, sizeof path);
-    int fd = open(path, O_RDWR | O_CREAT, 0666);
+    int fd = open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0666); /* not inherited, as on Windows */
     if (fd < 0) return 0;
     flock(fd, LOCK_EX | LOCK_NB); /* kept open: the lock ends with the process */
     return (void *)(intptr_t)(fd + 1);
