@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using TaldaZo.Util;
-using System;
 using System.Net;
 
 namespace TaldaZo.Module
@@ -12,9 +11,7 @@ namespace TaldaZo.Module
         /// </summary>
         public static string make(JObject json)
         {
-            var baseUrl = new IniFileUtil(AppDomain.CurrentDomain.BaseDirectory + "config.ini").IniReadValue("config", "esUrl");
-            if (string.IsNullOrEmpty(baseUrl)) baseUrl = DbzApiHelper.host() + "/es/realName?data=";
-            return baseUrl + WebUtility.UrlEncode(json.ToString(Newtonsoft.Json.Formatting.None));
+            return ClientUtil.esUrl + WebUtility.UrlEncode(json.ToString(Newtonsoft.Json.Formatting.None));
         }
     }
 }

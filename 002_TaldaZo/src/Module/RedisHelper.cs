@@ -9,11 +9,7 @@ namespace TaldaZo.Module
     /// </summary>
     public class RedisHelper
     {
-        private static readonly Lazy<ConnectionMultiplexer> redis = new Lazy<ConnectionMultiplexer>(() =>
-        {
-            var host = new IniFileUtil(AppDomain.CurrentDomain.BaseDirectory + "config.ini").IniReadValue("config", "redisHost");
-            return ConnectionMultiplexer.Connect(string.IsNullOrEmpty(host) ? "127.0.0.1:6379" : host);
-        });
+        private static readonly Lazy<ConnectionMultiplexer> redis = new Lazy<ConnectionMultiplexer>(() => ConnectionMultiplexer.Connect(ClientUtil.redisHost));
 
         public static string GetKeyValue(string key)
         {

@@ -130,6 +130,22 @@ namespace TaldaZo.Util
             }
         }
 
+        /// <summary>
+        /// Read-only, like httpPort: the broker, the Redis server and the real-name link base.
+        /// An absent entry means this machine (and the member server's page for esUrl).
+        /// </summary>
+        public static string rabbitMqUrl => ReadOr("rabbitMqUrl", "amqp://guest:guest@127.0.0.1:5672/");
+
+        public static string redisHost => ReadOr("redisHost", "127.0.0.1:6379");
+
+        public static string esUrl => ReadOr("esUrl", TaldaZo.Module.DbzApiHelper.host() + "/es/realName?data=");
+
+        private static string ReadOr(string key, string fallback)
+        {
+            var value = ini.IniReadValue("config", key);
+            return string.IsNullOrEmpty(value) ? fallback : value;
+        }
+
         public static bool mqEvent
         {
             get
