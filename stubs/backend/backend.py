@@ -94,7 +94,7 @@ def cloud(path, f, headers):
         t = f.get("membertype")
         return 0, "ok", [c for c in campaigns if t is None or c["membertype"] == int(t)]
     if path == "/surf/loadOnlineMembers":
-        online = [dict(member_view(x)) for x in members.values() if x["online"]]
+        online = [member_view(x) for x in members.values() if x["online"]]
         return 0, "ok", {"areaList": areas, "pcList": machines, "memberTypeList": member_types, "onlineList": online}
     if path == "/surf/queryByMachineName":
         on = next((x for x in members.values() if x["online"] and x["online"]["machinename"] == f.get("machinename")), None)

@@ -37,7 +37,6 @@ namespace BackEnd.Tests
             backend.OutputDataReceived += (s, e) => { };
             backend.BeginOutputReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { backend.Kill(); } catch (Exception) { } };
-            AppDomain.CurrentDomain.DomainUnload += (s, e) => { try { backend.Kill(); } catch (Exception) { } };
             WaitFor(() => Get(Backend + "/stub/pushes") != null, "backend stand-in did not start");
 
             // the UI thread may not touch Env's statics before this constructor ends
