@@ -37,8 +37,9 @@ namespace BackEnd.Tests
         public static string Seal(JObject body) =>
             WebUtility.UrlEncode(DesEncryption.Encrypt(body.ToString(), "commkey", "12345678"));
 
-        public static JObject Call(string route, object body, string time = "1700000000", string sign = null)
+        public static JObject Call(string route, object body, string time = null, string sign = null)
         {
+            time = time ?? velmeDex.GetTimeStamp();
             string raw = body is string s ? s : Seal(JObject.FromObject(body));
             return JObject.Parse(Env.Post(Url + "/api/" + route, raw, "text/plain",
                 ("time", time), ("sign", sign ?? SecureUtil.Md5(time + "tok"))));
@@ -115,6 +116,7 @@ namespace BackEnd.Tests
         {
             Assert.Equal("认证信息为空", JObject.Parse(Env.Post(Agent.Url + "/api/queryMember", "x", "text/plain")).Value<string>("msg"));
             Assert.Equal("认证失败", Agent.Call("queryMember", new { account = "a1" }, sign: "bad").Value<string>("msg"));
+            Assert.Equal("认证信息已过期", Agent.Call("queryMember", new { account = "a1" }, time: "1700000000").Value<string>("msg"));
             Assert.Equal("接口权限不足", Agent.Call("queryGoodsRecord", new { }).Value<string>("msg"));
             Assert.Equal("数据错误", Agent.Call("queryMember", "not-sealed").Value<string>("msg"));
             Assert.Equal("会员不存在", Agent.Call("queryMember", new { account = "nobody" }).Value<string>("msg"));
@@ -136,9 +138,29 @@ namespace BackEnd.Tests
         [Fact]
         public void DevRoutes_SealAndOpen()
         {
-            var sealedReply = JObject.Parse(Env.Post(Agent.Url + "/api/dev/test/jiami", "{\"a\":1}", "application/json", ("time", "1"), ("sign", SecureUtil.Md5("1tok"))));
-            var opened = JObject.Parse(Env.Post(Agent.Url + "/api/dev/test/jiemi", sealedReply.Value<string>("data"), "text/plain", ("time", "1"), ("sign", SecureUtil.Md5("1tok"))));
+            string time = velmeDex.GetTimeStamp();
+            var sealedReply = JObject.Parse(Env.Post(Agent.Url + "/api/dev/test/jiami", "{\"a\":1}", "application/json", ("time", time), ("sign", SecureUtil.Md5(time + "tok"))));
+            var opened = JObject.Parse(Env.Post(Agent.Url + "/api/dev/test/jiemi", sealedReply.Value<string>("data"), "text/plain", ("time", time), ("sign", SecureUtil.Md5(time + "tok"))));
             Assert.Equal(1, opened["data"].Value<int>("a"));
+        }
+
+        [Fact]
+        public void Velme_TodayMidnightAndCompress()
+        {
+            // queryGoodsRecord's default beginTime, in the café's zone and not in UTC
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.Equal(new DateTimeOffset(DateTime.Today).ToUnixTimeSeconds(), velmeDex.GetTodayMidnightTimestamp());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+            Assert.Equal("{\"dir\":\"C:\\\\\",\"name\":\"a b\"}", velmeDex.Compress("{ \"dir\": \"C:\\\\\", \"name\": \"a b\" }"));
         }
 
         [Fact]

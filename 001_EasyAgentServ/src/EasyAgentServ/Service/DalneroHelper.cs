@@ -64,6 +64,13 @@ namespace EasyAgentServ.Service
                     MyRespResult.Error(e, -1, "认证失败");
                     return;
                 }
+
+                // time is the sender's Unix time in seconds; a request more than 5 minutes off is a replay
+                if (!long.TryParse(time, out long sent) || Math.Abs(velmeDex.GetCurrentTimestamp() - sent) > 300)
+                {
+                    MyRespResult.Error(e, -1, "认证信息已过期");
+                    return;
+                }
             }
 
             await e.InvokeNext();

@@ -455,9 +455,9 @@ namespace EasyAgentServ.Service
 
                     // 解析 list 数组
                     List<Dictionary<string, object>> reserveSeatInfos = new List<Dictionary<string, object>>();
-                    // A missing "list" makes Value<JArray> return null, and the foreach then
-                    // throws. An empty list is forwarded as an empty reserveSeatInfos.
-                    foreach (var item in data.Value<JArray>("list"))
+                    // A missing "list" is taken as an empty one, and an empty list is forwarded as
+                    // an empty reserveSeatInfos.
+                    foreach (var item in data.Value<JArray>("list") ?? new JArray())
                     {
                         // Caller keys areaId, machineId and pcName are renamed to the backend's
                         // lower-case areaid, machineid and machinename.
@@ -848,7 +848,7 @@ namespace EasyAgentServ.Service
                     // For example, with gid 12, pcname "A01" and time 1700 the input is
                     // "12A011700" followed by the salt. Changing the order, adding a separator or
                     // renaming "pcname" would yield a key the backend does not expect.
-                    parameters.Add("key", SecureUtil.Md5(ClientUtil.config.gid + parameters["pcname"].ToString() + parameters["time"].ToString() + "YOUR_SIGN_SALT"));
+                    parameters.Add("key", SecureUtil.Md5(ClientUtil.config.gid + parameters["pcname"]?.ToString() + parameters["time"].ToString() + "YOUR_SIGN_SALT"));
 
                     // reserveSeatKey is added after the key is computed and is not part of the
                     // signed string.

@@ -48,7 +48,7 @@ namespace EasyAgentServ.Util
                     desProvider.Padding = PaddingMode.PKCS7;
 
                     // 创建加密器
-                    ICryptoTransform encryptor = desProvider.CreateEncryptor(desProvider.Key, desProvider.IV);
+                    using ICryptoTransform encryptor = desProvider.CreateEncryptor(desProvider.Key, desProvider.IV);
 
                     // 转换明文为字节数组
                     byte[] plainBytes = Encoding.UTF8.GetBytes(plainText);
@@ -94,7 +94,7 @@ namespace EasyAgentServ.Util
                     desProvider.Padding = PaddingMode.PKCS7;
 
                     // 创建解密器
-                    ICryptoTransform decryptor = desProvider.CreateDecryptor(desProvider.Key, desProvider.IV);
+                    using ICryptoTransform decryptor = desProvider.CreateDecryptor(desProvider.Key, desProvider.IV);
 
                     // Base64解码
                     byte[] cipherBytes = Convert.FromBase64String(encryptedData);

@@ -123,7 +123,7 @@ namespace EasyAgentServ.Util
         /// <returns></returns>
         public static int GetTodayMidnightTimestamp()
         {
-            return (int)(DateTime.Today.AddDays(0) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            return (int)(DateTime.Today.AddDays(0).ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
 
         /// <summary>
@@ -275,7 +275,8 @@ namespace EasyAgentServ.Util
             try
             {
                 var mStream = new MemoryStream(Convert.FromBase64String(strbase64));
-                Bitmap img = new Bitmap(mStream);
+                Bitmap img;
+                using (var src = new Bitmap(mStream)) img = new Bitmap(src);
                 mStream.Close();
                 return img;
             }
@@ -415,7 +416,7 @@ namespace EasyAgentServ.Util
                     {
                         buff.Append((char)cur);
                     }
-                    befour = cur;
+                    befour = (ushort)befour == '\\' && (ushort)cur == '\\' ? -1 : cur;
                 }
             }
             return buff.ToString();
