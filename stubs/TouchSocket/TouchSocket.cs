@@ -53,10 +53,10 @@ namespace TouchSocket.Core
     public class HttpStaticPagePlugin
     {
         internal readonly List<(string folder, string url)> Folders = new List<(string, string)>();
-        /// <summary>Serves the files under folder (relative to the program's folder) at url.</summary>
+        /// <summary>Serves the files under folder (relative to the working directory; '\' separates as on Windows) at url.</summary>
         public HttpStaticPagePlugin AddFolder(string folder, string url, string filter = "*.*")
         {
-            Folders.Add((Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder)), url.TrimEnd('/') + "/"));
+            Folders.Add((Path.GetFullPath(folder.Replace('\\', Path.DirectorySeparatorChar)), url.TrimEnd('/') + "/"));
             return this;
         }
     }

@@ -27,7 +27,7 @@ def new_id():
 
 def member_view(m):
     v = {k: m[k] for k in ("account", "membername", "membertype", "sex", "birthday", "basebalance", "awardbalance",
-                           "tempbalance", "createtime", "lastofftime", "encryptaccount")}
+                           "tempbalance", "createtime", "lastofftime", "encryptaccount", "active")}
     v["membertypestr"] = next(t["membertypename"] for t in member_types if t["membertypeid"] == m["membertype"])
     v["netbarOnline"] = m["online"]
     return v

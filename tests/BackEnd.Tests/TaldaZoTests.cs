@@ -24,7 +24,7 @@ namespace BackEnd.Tests
             File.Delete(Env.Dir + "TaldaZo.db");
             foreach (var pc in new[] { "A06", "A07", "A08" }) Redis.KeyDelete("userInfoCache-" + pc);
             File.WriteAllLines(Env.Dir + "config.ini", new[] { "[config]", "clientType=0", "uniacid=1", "gid=2", "netbarName=测试网吧",
-                "mqEvent=1", "giveEnable=1", "userLessAmount=5", "userGiveAmount=2", "tipsTime=5", "pushUrl=" + Env.Backend + "/webhook",
+                "mqEvent=1", "defaultPassword=pw-1", "giveEnable=1", "userLessAmount=5", "userGiveAmount=2", "tipsTime=5", "pushUrl=" + Env.Backend + "/webhook",
                 "bqSerUrl=127.0.0.1:" + Env.BackendPort });
             // t1 sits at the top-up limit, t2 just past it
             T1 = Env.Member(new { account = "t1", membername = "赵六", membertype = 2, sex = 0, basebalance = 500, pcName = "A06" })["data"].Value<string>("encryptaccount");
@@ -50,6 +50,7 @@ namespace BackEnd.Tests
             Assert.Equal(0, r.Value<int>("state"));
             Assert.Equal(Talda.T1, r["data"].Value<string>("memberId"));
             Assert.Contains("%22gid%22%3A%222%22", r["data"].Value<string>("esRealNameUrl"));
+            Assert.Equal("pw-1", r["data"].Value<string>("password"));
             Assert.Equal("读取缓存成功", Talda.Get("/getUserId?type=2&pcName=A06").Value<string>("des"));
 
             Talda.Redis.StringSet("userInfoCache-A07", "{\"memberId\":\"cached\"}", TimeSpan.FromSeconds(30));
@@ -95,6 +96,22 @@ namespace BackEnd.Tests
             Env.WaitFor(() => Env.Ui(() => Env.Field<PictureBox>(form, "pb_showCode").Image) != null, "no QR code");
             Env.Member(new { account = "t2", bound = true });
             Env.WaitFor(() => Env.Ui(() => form.IsDisposed), "window did not close after activation", 30);
+
+            // a window closed before activation queries no more
+            Assert.Equal(0, Talda.Post("/scanFollow?pcName=A06").Value<int>("state"));
+            Env.WaitFor(() => (form = Env.Ui(() => Application.OpenForms.OfType<Frm_ScanFollow>().FirstOrDefault())) != null, "window did not open");
+            Env.WaitFor(() => Env.Ui(() => Env.Field<PictureBox>(form, "pb_showCode").Image) != null, "no QR code");
+            Env.Ui(() => form.Close());
+            Env.Member(new { account = "t1", bound = true });
+            System.Threading.Thread.Sleep(6000);
+            Assert.False(Talda.Backend("t1").Value<bool>("active"));
+        }
+
+        [Fact]
+        public void Velme_IsNumTakesTheWholeString()
+        {
+            Assert.True(velmeDex.IsNum("2024"));
+            Assert.False(velmeDex.IsNum("A01"));
         }
 
         [Fact]

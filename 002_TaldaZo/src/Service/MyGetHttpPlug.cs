@@ -159,7 +159,7 @@ namespace TaldaZo.Service
             obj.Add("uniacid", ClientUtil.uniacid);
             obj.Add("gid", ClientUtil.gid);
             obj.Add("cashierType", 9);
-            obj.Add("password", "123456");
+            obj.Add("password", ClientUtil.defaultPassword);
             obj.Add("putLog", true);
             obj.Add("skipWxFollow", 0);
             obj.Add("tmpCardTypeName", ClientUtil.tmpCardTypeName);

@@ -138,6 +138,9 @@ namespace TaldaZo.Util
 
         public static string redisHost => ReadOr("redisHost", "127.0.0.1:6379");
 
+        /// <summary>The password handed to the client with a member's info (/getUserId).</summary>
+        public static string defaultPassword => ReadOr("defaultPassword", "123456");
+
         public static string esUrl => ReadOr("esUrl", TaldaZo.Module.DbzApiHelper.host() + "/es/realName?data=");
 
         private static string ReadOr(string key, string fallback)

@@ -36,7 +36,7 @@ namespace TaldaZo.Util
         public static bool IsNum(string str)
         {
             System.Text.RegularExpressions.Regex reg1
-              = new System.Text.RegularExpressions.Regex("[0-9]+");
+              = new System.Text.RegularExpressions.Regex("^[0-9]+$");
             return reg1.IsMatch(str);
         }
         /// <summary>
@@ -164,7 +164,8 @@ namespace TaldaZo.Util
             try
             {
                 MemoryStream ms = new MemoryStream(Convert.FromBase64String(strbase64));
-                var bmp = new Bitmap(ms);
+                Bitmap bmp;
+                using (var src = new Bitmap(ms)) bmp = new Bitmap(src);
                 ms.Close();
                 return bmp;
             }
@@ -273,7 +274,7 @@ namespace TaldaZo.Util
                         flag = !flag;
                     if (!char.IsWhiteSpace((char)num) | flag)
                         stringBuilder.Append((char)num);
-                    num2 = num;
+                    num2 = num2 == 92 && num == 92 ? -1 : num;
                 }
             }
             return stringBuilder.ToString();

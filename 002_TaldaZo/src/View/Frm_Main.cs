@@ -83,7 +83,7 @@ namespace TaldaZo.View
                         // CORS is registered first so its headers apply to every later handler.
                         // The default service plugin stays last.
                         a.UseCors("cors");
-                        a.UseHttpStaticPage().AddFolder(@"./html", "/", "*.*");
+                        a.UseHttpStaticPage().AddFolder(html_folder, "/", "*.*");
                         a.Add<MyGetHttpPlug>();
                         a.Add<MyPostHttpPlug>();
                         a.UseDefaultHttpServicePlugin();
@@ -469,8 +469,8 @@ namespace TaldaZo.View
                     if (!string.IsNullOrEmpty(sourcePc))
                     {
                         LoaclServ.dbz_save(sourcePc, true);
+                        send(sourcePc);
                     }
-                    send(sourcePc);
                 }
             }
             catch (Exception ex)

@@ -25,6 +25,8 @@ namespace TaldaZo.View
             InitializeComponent();
             InitializeForm();
             InitializeTimers();
+            // the label fills the window, so its clicks are the window's
+            lb_message.MouseClick += (s, e) => OnMouseClick(e);
         }
 
         private void InitializeForm()

@@ -26,7 +26,7 @@ namespace TaldaZo.View
                 return;
             }
 
-            string result = HttpUtil.doGet($"http://127.0.0.1:7899/getUserId?type=1&pcName={pcName}");
+            string result = HttpUtil.doGet($"http://127.0.0.1:{ClientUtil.httpPort}/getUserId?type=1&pcName={Uri.EscapeDataString(pcName)}");
 
             if (string.IsNullOrEmpty(result))
             {

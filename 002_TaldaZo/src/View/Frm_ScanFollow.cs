@@ -23,6 +23,8 @@ namespace TaldaZo.View
 
         private int countExit = 120;
         private bool openIdOk = true;
+        // 1 while a query runs: a tick that comes meanwhile is skipped
+        private int querying;
 
         public System.Threading.Timer  queryMemberTimer;
 
@@ -65,6 +67,7 @@ namespace TaldaZo.View
 
             queryMemberTimer = new System.Threading.Timer((state) =>
             {
+                if (Interlocked.Exchange(ref querying, 1) == 1) return;
                 try
                 {
                     string encryptAccount = userId;
@@ -119,11 +122,11 @@ namespace TaldaZo.View
                             queryMemberTimer?.Dispose();
                             queryMemberTimer = null;
 
-                            pb_showCode.Image = Resources.wxok;
+                            this.Invoke(new Action(() => pb_showCode.Image = Resources.wxok));
 
                             Thread.Sleep(2000);
 
-                            this.Close();
+                            this.Invoke(new Action(this.Close));
                         }
                         else
                         {
@@ -157,12 +160,17 @@ namespace TaldaZo.View
 
                         Console.WriteLine("生成核验码数据："+json.ToString(Formatting.None));
 
-                        pb_showCode.Image = velmeDex.qrcode(EsHelper.make(json));
+                        var code = velmeDex.qrcode(EsHelper.make(json));
+                        this.Invoke(new Action(() => pb_showCode.Image = code));
                     }
                 }
                 catch (Exception ex)
                 {
                     LogUtil.WriteLog("查询用户信息异常", ex);
+                }
+                finally
+                {
+                    querying = 0;
                 }
             }, null, 0, 5000);
         }
@@ -181,7 +189,8 @@ namespace TaldaZo.View
 
         private void Frm_ScanFollow_FormClosing(object sender, FormClosingEventArgs e)
         {
-            
+            queryMemberTimer?.Dispose();
+            queryMemberTimer = null;
         }
     }
 }
