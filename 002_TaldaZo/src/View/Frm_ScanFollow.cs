@@ -75,21 +75,9 @@ namespace TaldaZo.View
                     Params.Add("encryptAccount", encryptAccount);
                     Params.Add("needBind", 1);
 
-                    Dictionary<string, string> headers = new Dictionary<string, string>();
-                    headers["time"] = velmeDex.GetTimeStamp(false);
-                    headers["sign"] = SecureUtil.Md5(headers["time"] + "SIGN_SECRET_PLACEHOLDER");
+                    Dictionary<string, string> headers = DbzApiHelper.headers2();
 
-                    string serverIp = "http://api.member-default.example";
-
-                    if (ClientUtil.clientType == 1)
-                    {
-                        serverIp = "http://www.member-one.example";
-                    }
-
-                    if (ClientUtil.clientType == 2)
-                    {
-                        serverIp = "http://api.member-two.example";
-                    }
+                    string serverIp = DbzApiHelper.host();
 
                     string result = HttpUtil.doPost(serverIp + "/member/third/query", Params , headers);
 
