@@ -30,7 +30,7 @@ namespace BackEnd.Tests
             T1 = Env.Member(new { account = "t1", membername = "赵六", membertype = 2, sex = 0, basebalance = 500, pcName = "A06" })["data"].Value<string>("encryptaccount");
             T2 = Env.Member(new { account = "t2", membername = "钱七", membertype = 1, sex = 1, basebalance = 501, pcName = "A07" })["data"].Value<string>("encryptaccount");
             Main = Env.Ui(() => { var f = new Frm_Main(); f.Show(); return f; });
-            Env.WaitFor(() => LoaclServ.bq_machine_query("A07") == T2, "billing sync did not run");
+            Env.WaitFor(() => LocalServ.bq_machine_query("A07") == T2, "billing sync did not run");
         }
 
         public static JObject Get(string path) => JObject.Parse(Env.Get(Url + path));
@@ -117,10 +117,10 @@ namespace BackEnd.Tests
         [Fact]
         public void Sync_FillsTablesAndTopsUpAtTheLimit()
         {
-            var u1 = LoaclServ.bq_user_query(Talda.T1);
+            var u1 = LocalServ.bq_user_query(Talda.T1);
             Assert.Equal(ClientUtil.tmpCardTypeName, u1.levelName);
             Assert.Equal(0, u1.sex);
-            Assert.Equal(1, LoaclServ.bq_user_query(Talda.T2).sex);
+            Assert.Equal(1, LocalServ.bq_user_query(Talda.T2).sex);
             Env.WaitFor(() => Talda.Backend("t1").Value<int>("awardbalance") == 200, "t1 was not topped up");
             Assert.Equal(0, Talda.Backend("t2").Value<int>("awardbalance"));
         }
@@ -131,8 +131,8 @@ namespace BackEnd.Tests
             Env.Publish("2OpenDataHub", JObject.FromObject(new { cmd = "MemberLogOff", data = new { machinename = "B02", endway = 2 } }));
             Env.Publish("2OpenDataHub", JObject.FromObject(new { cmd = "PcChange", data = new { sourcePc = "B03", desPc = "B04" } }));
             Env.Publish("2OpenDataHub", JObject.FromObject(new { cmd = "MemberLogOff", data = new { machinename = "B01", endway = 1 } }));
-            Env.WaitFor(() => LoaclServ.dbz_query().Any(x => x.pcName == "B01"), "B01 not marked");
-            var marked = LoaclServ.dbz_query().Select(x => x.pcName).ToList();
+            Env.WaitFor(() => LocalServ.dbz_query().Any(x => x.pcName == "B01"), "B01 not marked");
+            var marked = LocalServ.dbz_query().Select(x => x.pcName).ToList();
             Assert.Contains("B03", marked);
             Assert.DoesNotContain("B02", marked);
             Env.WaitFor(() => Env.Ui(() => Application.OpenForms.OfType<Frm_Notice>().Any(f => f.Controls[0].Text.Contains("B01"))), "no notice");

@@ -38,13 +38,13 @@ namespace TaldaZo.Service
                                 RespResult(e, 0, "读取缓存成功", JObject.Parse(rs));
                                 return;
                             }
-                            string userId = LoaclServ.bq_machine_query(pcName);
+                            string userId = LocalServ.bq_machine_query(pcName);
                             if (string.IsNullOrEmpty(userId))
                             {
                                 RespResult(e, -1, "原计费未上机");
                                 return;
                             }
-                            var ui = LoaclServ.bq_user_query(userId);
+                            var ui = LocalServ.bq_user_query(userId);
                             if (ui == null)
                             {
                                 RespResult(e, -1, "会员信息为空");

@@ -26,8 +26,8 @@ namespace TaldaZo.Service
                         MyGetHttpPlug.RespResult(e, -1, "机器名称为空");
                         return;
                     }
-                    string userId = LoaclServ.bq_machine_query(pcName);
-                    var ui = string.IsNullOrEmpty(userId) ? null : LoaclServ.bq_user_query(userId);
+                    string userId = LocalServ.bq_machine_query(pcName);
+                    var ui = string.IsNullOrEmpty(userId) ? null : LocalServ.bq_user_query(userId);
                     if (ui == null)
                     {
                         MyGetHttpPlug.RespResult(e, -1, "原计费未上机");

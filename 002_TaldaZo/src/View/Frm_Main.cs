@@ -21,7 +21,7 @@ namespace TaldaZo.View
         private LorroviaRabbitMqClient lorroviaRabbitMqClient;
         private Thread notifyThread;
         private Thread onlineMachineListThread;
-        private Thread balancChangeThread;
+        private Thread balanceChangeThread;
         private IContainer components;
         private ContextMenuStrip contextMenuStrip;
         private ToolStripMenuItem 设置ToolStripMenuItem;
@@ -119,9 +119,9 @@ namespace TaldaZo.View
             if (ClientUtil.giveEnable)
             {
                 LogUtil.WriteLog("开启奖励赠送服务");
-                balancChangeThread = new Thread(balancChangeFunc);
-                balancChangeThread.IsBackground = true;
-                balancChangeThread.Start();
+                balanceChangeThread = new Thread(balanceChangeFunc);
+                balanceChangeThread.IsBackground = true;
+                balanceChangeThread.Start();
             }
         }
 
@@ -192,7 +192,7 @@ namespace TaldaZo.View
 
                             // The machine row is saved for every item, including machines with no
                             // user.
-                            LoaclServ.bq_machine_saveOrUpdata(pc_name, xy_user_id);
+                            LocalServ.bq_machine_saveOrUpdate(pc_name, xy_user_id);
 
                             if (!string.IsNullOrEmpty(xy_user_id))
                             {
@@ -211,7 +211,7 @@ namespace TaldaZo.View
                                 string birthday = item.Value<string>("birthday");
                                 // A sex value of 2 maps to 0, and every other value maps to 1.
                                 int gender = item.Value<int>("sex") == 2 ? 0 : 1;
-                                LoaclServ.bq_user_saveOrUpdata(xy_user_id, xy_level_id, xy_level_name, xy_amount, xy_fee_amount, birthday, gender);
+                                LocalServ.bq_user_saveOrUpdate(xy_user_id, xy_level_id, xy_level_name, xy_amount, xy_fee_amount, birthday, gender);
                             }
                             OK = true;
                         }
@@ -237,7 +237,7 @@ namespace TaldaZo.View
         /// <summary>
         /// The first pass runs right away, and later passes run every 15 minutes until exit.
         /// </summary>
-        private void balancChangeFunc()
+        private void balanceChangeFunc()
         {
             do
             {
@@ -439,7 +439,7 @@ namespace TaldaZo.View
                         if (endway == 1 || endway == 5 || endway == 9
                             || endway == 11 || endway == 12)
                         {
-                            LoaclServ.dbz_save(pcName, true);
+                            LocalServ.dbz_save(pcName, true);
 
                             // The handler runs on the queue thread, so the notice window is
                             // created on the UI thread.
@@ -468,7 +468,7 @@ namespace TaldaZo.View
 
                     if (!string.IsNullOrEmpty(sourcePc))
                     {
-                        LoaclServ.dbz_save(sourcePc, true);
+                        LocalServ.dbz_save(sourcePc, true);
                         send(sourcePc);
                     }
                 }
@@ -543,7 +543,7 @@ namespace TaldaZo.View
             service?.Stop();
             service = null;
             onlineMachineListThread?.Abort();
-            balancChangeThread?.Abort();
+            balanceChangeThread?.Abort();
         }
 
         protected override void Dispose(bool disposing)

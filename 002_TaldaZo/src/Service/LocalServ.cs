@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace TaldaZo.Service
 {
-    public class LoaclServ
+    public class LocalServ
     {
         private static readonly string tb_dbz_checkout = "tb_dbz_checkout";
         private static readonly string tb_bq_machinelist = "tb_bq_machinelist";
@@ -71,7 +71,7 @@ namespace TaldaZo.Service
             });
         }
 
-        public static void bq_machine_saveOrUpdata(string pcName, string userId)
+        public static void bq_machine_saveOrUpdate(string pcName, string userId)
         {
             DataBaseExec.StartAction<Bq_MachineList>(tb_bq_machinelist, (conn) =>
             {
@@ -94,7 +94,7 @@ namespace TaldaZo.Service
         }
 
         //用户信息
-        public static void bq_user_saveOrUpdata(string userId, string userName, string userLevel, int userBalance, int userAward, string birthday, int sex)
+        public static void bq_user_saveOrUpdate(string userId, string userName, string userLevel, int userBalance, int userAward, string birthday, int sex)
         {
             DataBaseExec.StartAction<Bq_UserInfo>(tb_bq_uerInfo, (conn) =>
             {
