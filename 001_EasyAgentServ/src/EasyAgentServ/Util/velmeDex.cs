@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using System.Collections.Concurrent;
 using System.Management; //需添加引用
 
 
@@ -34,7 +33,7 @@ namespace EasyAgentServ.Util
         /// <returns></returns>
         public static bool IsNum(string str)
         {
-            System.Text.RegularExpressions.Regex reg1 = new System.Text.RegularExpressions.Regex(@"^[0-9]+$");
+            Regex reg1 = new Regex(@"^[0-9]+$");
             return reg1.IsMatch(str);
         }
 
@@ -70,7 +69,7 @@ namespace EasyAgentServ.Util
         {
             try
             {
-                TimeSpan ts = Convert.ToDateTime(dateTime).ToUniversalTime() - new DateTime(1970, 1, 1);
+                TimeSpan ts = dateTime.ToUniversalTime() - new DateTime(1970, 1, 1);
                 return ((int)ts.TotalSeconds).ToString();
             }
             catch (Exception)
@@ -123,7 +122,7 @@ namespace EasyAgentServ.Util
         /// <returns></returns>
         public static int GetTodayMidnightTimestamp()
         {
-            return (int)(DateTime.Today.AddDays(0).ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            return (int)(DateTime.Today.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
 
         /// <summary>
@@ -139,7 +138,7 @@ namespace EasyAgentServ.Util
                 if (!dateTime.HasValue)
                     return false;
                 TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 8, 0, 0, 0);
-                var now = System.Convert.ToInt64(ts.TotalSeconds);
+                var now = Convert.ToInt64(ts.TotalSeconds);
                 DateTime origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 long remaining = (long)(dateTime?.ToUniversalTime()-origin)?.TotalSeconds;
                 return now-remaining>targetTime;
@@ -165,7 +164,7 @@ namespace EasyAgentServ.Util
                 if (!dateTime.HasValue)
                     return false;
                 TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 8, 0, 0, 0);
-                var now = System.Convert.ToInt64(ts.TotalSeconds);
+                var now = Convert.ToInt64(ts.TotalSeconds);
                 DateTime origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 long remaining = (long)(dateTime?.ToUniversalTime()-origin)?.TotalSeconds;
                 return now-remaining < targetTime;
@@ -197,8 +196,7 @@ namespace EasyAgentServ.Util
                 };
                 writer.Format = ZXing.BarcodeFormat.QR_CODE;
                 writer.Options = options;
-                var img = writer.Write(urlStr);
-                return img;
+                return writer.Write(urlStr);
             }
             catch (Exception e)
             {
@@ -403,12 +401,12 @@ namespace EasyAgentServ.Util
             using (StringReader stringReader = new StringReader(json))
             {
                 int cur = -1;
-                int befour = -1;
+                int before = -1;
                 bool isStr = false;
 
                 while ((cur = stringReader.Read()) > -1)
                 {
-                    if ((ushort)befour != '\\' && (ushort)cur == '\"')
+                    if (before != '\\' && cur == '"')
                     {
                         isStr = !isStr;
                     }
@@ -416,7 +414,7 @@ namespace EasyAgentServ.Util
                     {
                         buff.Append((char)cur);
                     }
-                    befour = (ushort)befour == '\\' && (ushort)cur == '\\' ? -1 : cur;
+                    before = before == '\\' && cur == '\\' ? -1 : cur;
                 }
             }
             return buff.ToString();
@@ -468,7 +466,7 @@ namespace EasyAgentServ.Util
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
                 LogUtil.WriteLog("执行第三方程序异常",e);
                 // 此处返回一个false说明出现异常
             }

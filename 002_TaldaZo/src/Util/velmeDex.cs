@@ -70,9 +70,8 @@ namespace TaldaZo.Util
         {
             try
             {
-                TimeSpan ts = Convert.ToDateTime(dateTime).ToUniversalTime() - new DateTime(1970, 1, 1);
-                int tt = (int)ts.TotalSeconds;
-                return tt.ToString();
+                TimeSpan ts = dateTime.ToUniversalTime() - new DateTime(1970, 1, 1);
+                return ((int)ts.TotalSeconds).ToString();
             }
             catch (Exception) { return ""; }
         }
@@ -84,8 +83,7 @@ namespace TaldaZo.Util
             {
                 if (string.IsNullOrEmpty(dateTime)) return "";
                 TimeSpan ts = Convert.ToDateTime(dateTime).ToUniversalTime() - new DateTime(1970, 1, 1);
-                int tt = (int)ts.TotalSeconds;
-                return tt.ToString();
+                return ((int)ts.TotalSeconds).ToString();
             }
             catch (Exception) { return ""; }
         }
@@ -187,8 +185,7 @@ namespace TaldaZo.Util
         public static string getMac()
         {
             string macAddress = "";
-            ManagementClass mc;
-            mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+            ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
             foreach (ManagementObject mo in mc.GetInstances())
             {
                 if (mo["IPEnabled"].ToString() == "True")
@@ -265,16 +262,16 @@ namespace TaldaZo.Util
             StringBuilder stringBuilder = new StringBuilder();
             using (StringReader reader = new StringReader(json))
             {
-                int num = -1;
-                int num2 = -1;
-                bool flag = false;
-                while ((num = reader.Read()) > -1)
+                int cur = -1;
+                int before = -1;
+                bool isStr = false;
+                while ((cur = reader.Read()) > -1)
                 {
-                    if (num2 != 92 && num == 34)
-                        flag = !flag;
-                    if (!char.IsWhiteSpace((char)num) | flag)
-                        stringBuilder.Append((char)num);
-                    num2 = num2 == 92 && num == 92 ? -1 : num;
+                    if (before != '\\' && cur == '"')
+                        isStr = !isStr;
+                    if (!char.IsWhiteSpace((char)cur) || isStr)
+                        stringBuilder.Append((char)cur);
+                    before = before == '\\' && cur == '\\' ? -1 : cur;
                 }
             }
             return stringBuilder.ToString();
@@ -289,8 +286,7 @@ namespace TaldaZo.Util
         {
             try
             {
-                var s = int.Parse(str.Substring(str.Length - 2, 1)) % 2;
-                return (s != 0 ? 1 : 0);
+                return int.Parse(str.Substring(str.Length - 2, 1)) % 2 != 0 ? 1 : 0;
             }
             catch (Exception) { return 1; }
         }
@@ -325,7 +321,7 @@ namespace TaldaZo.Util
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 LogUtil.WriteLog("执行第三方程序异常", ex);
             }
 
