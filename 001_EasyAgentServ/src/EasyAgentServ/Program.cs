@@ -24,8 +24,8 @@ namespace EasyAgentServ
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
-            bool createdNew = RunningInstance();
-            if (!createdNew)
+            bool isRunning = RunningInstance();
+            if (!isRunning)
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
@@ -75,8 +75,7 @@ namespace EasyAgentServ
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Exception objExp = e.ExceptionObject as Exception;
-            string message = "";
-            message = "出现应用程序未处理的异常：" + DateTime.Now.ToString() + "\r\n";
+            string message = "出现应用程序未处理的异常：" + DateTime.Now.ToString() + "\r\n";
             string str = objExp != null
                 ? $"{message}Application UnhandledException:{objExp.Message};\n\r堆栈信息:{objExp.StackTrace}"
                 : $"Application UnhandledError:{e}";

@@ -78,12 +78,12 @@ namespace TaldaZo.Service
                 Bq_MachineList data = conn.FindOne(x => x.pcName == pcName);
                 if (data == null)
                 {
-                    Bq_MachineList bq_ = new Bq_MachineList
+                    Bq_MachineList machine = new Bq_MachineList
                     {
                         pcName = pcName,
                         userId = userId,
                     };
-                    conn.Insert(bq_);
+                    conn.Insert(machine);
                 }
                 else
                 {
@@ -101,7 +101,7 @@ namespace TaldaZo.Service
                 var data = conn.FindOne(x => x.userId == userId);
                 if (data == null)
                 {
-                    Bq_UserInfo bq_ = new Bq_UserInfo
+                    Bq_UserInfo user = new Bq_UserInfo
                     {
                         userId = userId,
                         userName = userName,
@@ -111,7 +111,7 @@ namespace TaldaZo.Service
                         birthday = birthday,
                         sex = sex
                     };
-                    conn.Insert(bq_);
+                    conn.Insert(user);
                 }
                 else
                 {
@@ -140,9 +140,7 @@ namespace TaldaZo.Service
         {
             return DataBaseExec.StartFunc<Bq_UserInfo, Bq_UserInfo>(tb_bq_uerInfo, (conn) =>
             {
-                Bq_UserInfo data = conn.FindOne(x => x.userId == userId);
-                if (data == null) return null;
-                return data;
+                return conn.FindOne(x => x.userId == userId);
             });
         }
     }

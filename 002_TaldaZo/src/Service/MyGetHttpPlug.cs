@@ -177,7 +177,7 @@ namespace TaldaZo.Service
                 pr.Add("account", account);
                 var rs = DbzApiHelper.new_third_query(pr);
                 if (rs == null) return false;
-                return rs.Value<int>("state") == 0 ? true : false;
+                return rs.Value<int>("state") == 0;
             }
             catch (Exception ex)
             {

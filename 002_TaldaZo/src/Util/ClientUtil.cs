@@ -1,8 +1,4 @@
 using System;
-using System.Drawing.Imaging;
-using System.Runtime.Remoting.Contexts;
-using System.Runtime.Remoting.Messaging;
-using System.Security.Cryptography;
 
 namespace TaldaZo.Util
 {

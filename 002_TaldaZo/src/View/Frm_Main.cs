@@ -47,10 +47,9 @@ namespace TaldaZo.View
         {
             // The constructor sets Opacity to 0, and Hide is deferred with BeginInvoke. Load runs
             // inside Show, so hiding here directly would be undone when Show finishes.
-            var that = this;
             this.BeginInvoke(new Action(delegate ()
             {
-                that.Hide();
+                Hide();
                 Opacity = 1;
             }));
 

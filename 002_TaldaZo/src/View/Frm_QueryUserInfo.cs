@@ -1,5 +1,4 @@
 using TaldaZo.Util;
-using NLog.LayoutRenderers;
 using System;
 using System.Windows.Forms;
 
